@@ -1,0 +1,48 @@
+using System;
+using System.Linq;
+using System.Management.Automation;
+
+namespace dordaNix.Services.PrereqCheckers
+{
+    class ADUserChecker : PrerequisiteSubChecker
+    {
+        public override string GetTitle()
+        {
+            return "Check user in Active Directory";
+        }
+
+        public override CheckStatus GetStatus()
+        {
+            var result = false;
+            using (PowerShell powershellInstance = PowerShell.Create())
+            {
+                // krbtgt exists in every Active Directory domain, so finding it shows the AD
+                // module and domain queries work.
+                powershellInstance.AddCommand("Get-ADUser").AddParameter("Identity", "krbtgt");
+                var res = powershellInstance.Invoke();
+                Console.Write($" [krbtgt={res.Count()}] ");
+                // A lookup failure may surface as an exception or as an empty result; an empty
+                // result is reported as an error.
+                result = res.Count() > 0;
+            }
+
+            if (!result)
+            {
+                return new CheckStatusError
+                {
+                    actual = "Unavailable"
+                };
+            }
+
+            return new CheckStatusSuccess
+            {
+                actual = GetExepected()
+            };
+        }
+
+        public override string GetExepected()
+        {
+            return "Available";
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using dordaNix.Utils;
+
+namespace dordaNix.Services.PrereqCheckers
+{
+    /// <summary>
+    /// Fails when the configured user is not in the local administrators group; the Set-LocalAdmin
+    /// script can add it.
+    /// </summary>
+    class AdministratorChecker : PrerequisiteSubCheckerWithPsFix
+    {
+        protected override string PsFuncName => "Set-LocalAdmin";
+
+        public override string GetTitle()
+        {
+            return "Check local administrator";
+        }
+
+        public override CheckStatus GetStatus()
+        {
+            if(!WindowsUtils.IsLocalAdministrator(userName))
+            {
+                return new CheckStatusError
+                {
+                    actual = "The given user is not an administrator"
+                };
+            }
+            return new CheckStatusSuccess
+            {
+                actual = GetExepected()
+            };
+        }
+
+        public override string GetExepected()
+        {
+            return $"User {userName} is local administrator on the selrevo app machine";
+        }
+    }
+}

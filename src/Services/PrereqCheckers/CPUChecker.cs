@@ -1,0 +1,39 @@
+using dordaNix.Utils;
+
+namespace dordaNix.Services.PrereqCheckers
+{
+    class CPUChecker : PrerequisiteSubChecker
+    {
+        private const int MIN_CORES = 4;
+
+        public override string GetTitle()
+        {
+            return "Check minimal CPU cores";
+        }
+
+        public override CheckStatus GetStatus()
+        {
+            int cores = WindowsUtils.GetCores();
+            string actual = cores.ToString();
+
+            // Fewer cores than the minimum only warns, so installation is not blocked.
+            if (cores < MIN_CORES)
+            {
+                return new CheckStatusWarning
+                {
+                    actual = actual
+                };
+            }
+
+            return new CheckStatusSuccess
+            {
+                actual = actual
+            };
+        }
+
+        public override string GetExepected()
+        {
+            return $"Min {MIN_CORES} cores";
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using dordaNix.Models;
+using dordaNix.Services.PrereqCheckers;
+using Microsoft.Win32;
+using System;
+
+namespace dordaNix.Services.PrereqCheckers
+{
+    class DisableDomainCredsChecker : PrerequisiteSubChecker
+    {
+        public override string GetTitle()
+        {
+            return "Allow storage of passwords and credentials";
+        }
+
+        /// <summary>
+        /// Reads the 32-bit registry view of HKLM, so on a 64-bit machine the lookup goes through
+        /// the WOW64 view rather than the native one.
+        /// </summary>
+        public override CheckStatus GetStatus()
+        {
+            using
+            (
+                var hklm = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry32)
+            )
+            using
+            (
+                var key = hklm.OpenSubKey(@"System\CurrentControlSet\Control\Lsa")
+            )
+            {
+                var value = key.GetValue("DisableDomainCreds");
+                // Only an explicit 0 counts as a pass; a missing value or any non-zero value is
+                // reported as a warning with "Disabled".
+                if (value != null && Convert.ToInt32(value) == (0))
+                {
+                    return new CheckStatusSuccess { actual = GetExepected() };
+                }
+                else
+                {
+                    return new CheckStatusWarning { actual = "Disabled" };
+                }
+            }
+        }
+
+        public override string GetExepected()
+        {
+            return "Enabled";
+        }
+    }
+}

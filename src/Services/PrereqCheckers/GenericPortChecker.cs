@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+
+namespace dordaNix.Services.PrereqCheckers
+{
+    /// <summary>
+    /// Subclasses define what "open" means per port; the result lists every port that fails.
+    /// </summary>
+    abstract class GenericPortChecker : PrerequisiteSubChecker
+    {
+        public abstract bool IsPortOpen(int port);
+
+        public virtual int[] RequiredPorts => new int[] { };
+
+        public override CheckStatus GetStatus()
+        {
+            List<int> portsNotOpen = new List<int>();
+
+            foreach (var port in RequiredPorts)
+            {
+                if (!IsPortOpen(port))
+                {
+                    portsNotOpen.Add(port);
+                }
+            }
+
+            if (portsNotOpen.Count > 0)
+            {
+                // Matched by title text: the PDC checks downgrade failures to a warning, so
+                // renaming those titles changes their severity.
+                if (GetTitle() == "Check PDC availability - TCP" || GetTitle() == "Check PDC availability - UDP")
+                {
+                    return new CheckStatusWarning
+                    {
+                        actual = $"The following ports are not open: {string.Join(", ", portsNotOpen)}"
+                    };
+                }
+                 return new CheckStatusError
+                {
+                    actual = $"The following ports are not open: {string.Join(", ", portsNotOpen)}"
+                };
+            }
+            return new CheckStatusSuccess
+            {
+                actual = GetExepected()
+            };
+        }
+
+        public override string GetExepected()
+        {
+            return "The specified ports are open";
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using dordaNix.Utils;
+using System.DirectoryServices.ActiveDirectory;
+
+namespace dordaNix.Services.PrereqCheckers
+{
+    class PDCTCPChecker : GenericPortChecker
+    {
+        public override int[] RequiredPorts => new int[] { 9389, 445, 464, 135, 3268, 3269 };
+
+        public override string GetTitle()
+        {
+            return "Check PDC availability - TCP";
+        }
+
+        public override bool IsPortOpen(int port)
+        {
+            // The primary domain controller is looked up again for every port; the lookup throws
+            // if the domain cannot be reached.
+            var pdcName = Domain.GetCurrentDomain().PdcRoleOwner.ToString();
+            bool result = WindowsUtils.TestRemoteComputerConnectivityTCP(pdcName, new int[] { port });
+
+            return result;
+        }
+    }
+
+    class PDCUDPChecker : GenericPortChecker
+    {
+        public override int[] RequiredPorts => new int[] { 389, 464, 53 };
+
+        public override string GetTitle()
+        {
+            return "Check PDC availability - UDP";
+        }
+
+        public override bool IsPortOpen(int port)
+        {
+            // Each UDP port is probed separately against the primary domain controller.
+            var pdcName = Domain.GetCurrentDomain().PdcRoleOwner.ToString();
+            bool result = WindowsUtils.TestRemoteComputerConnectivityUDP(pdcName, new int[] { port });
+
+            return result;
+        }
+    }
+}
