@@ -1,4 +1,3 @@
-using dordaNix.Services.PrereqCheckers.PrereqCheckerUtils;
 using StandalonePreqrequisiteScreen.Properties;
 using System;
 using System.DirectoryServices.AccountManagement;

@@ -1,7 +1,6 @@
 using dordaNix.Config;
 using dordaNix.Models;
 using dordaNix.Services;
-using dordaNix.UI;
 using dordaNix.Views;
 using System;
 using System.Collections.Generic;

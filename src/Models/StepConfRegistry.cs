@@ -1,5 +1,6 @@
 using dordaNix.Models;
 using dordaNix.Models;
+using dordaNix.i18n;
 
 namespace dordaNix.Models
 {
@@ -27,7 +28,8 @@ namespace dordaNix.Models
         public readonly PrereqStepState STEP_AUTO_CHECK = new PrereqStepState
         {
             Name = "PreqreqAutoCheck",
-            CanContinue = false
+            CanContinue = false,
+            NoNextReason = English.NO_NEXT_PLEASE_RUN_CHECK
         };
 
         public readonly PrereqStepState STEP_MANUAL_CHECK = new PrereqStepState

@@ -1,0 +1,20 @@
+using dordaNix.Controllers;
+using System.Windows.Forms;
+
+namespace dordaNix.Views.Steps
+{
+    /// <summary>
+    /// Base of the wizard's step views. The main window shows StepTitle above the current view and
+    /// calls Configure once it is up.
+    /// </summary>
+    public class PrereqStep : UserControl
+    {
+        protected ControllerRegistry controllerRegistry;
+
+        public virtual string StepTitle { get => ""; }
+
+        public virtual void Configure()
+        {
+        }
+    }
+}
