@@ -99,7 +99,7 @@ namespace dordaNix.Tests
         }
 
         [Fact]
-        public void ReportClassifiesAndPrintsByStatus()
+        public void ReportClassifiesByStatus()
         {
             var report = Report(new CheckStatusError(), new CheckStatusSuccess(), new CheckStatusError());
 
@@ -107,9 +107,15 @@ namespace dordaNix.Tests
             Assert.Equal(CheckStatus.OrderedStatusNames, classified.Keys);
             Assert.Equal(new[] { "check 0", "check 2" }, classified[CheckStatus.STATUS_ERROR].Select(r => r.checker.GetTitle()));
             Assert.Empty(classified[CheckStatus.STATUS_WARNING]);
+        }
 
-            Assert.Equal("Errors:\ncheck 0\ncheck 2\n\n\nWarnings:\n\n\n",
-                report.GetPrettyPrint(new CheckStatus[] { new CheckStatusError(), new CheckStatusWarning() }));
+        [Fact]
+        public void ManualReviewListsTheChecksThatDidNotPass()
+        {
+            var report = Report(new CheckStatusWarning(), new CheckStatusError(), new CheckStatusSuccess(), new CheckStatusError());
+
+            Assert.Equal("Failed to check:\n\n\nErrors:\ncheck 1\ncheck 3\n\n\nWarnings:\ncheck 0\n\n\n",
+                report.GetPrettyPrint(CheckStatus.UnsuccessfulStatuses));
         }
     }
 }

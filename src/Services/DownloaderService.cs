@@ -36,8 +36,8 @@ namespace dordaNix.Services
                     };
 
         /// <summary>
-        /// Runs when the download completed without a cancel request; fills in the file details
-        /// shown to the user and enables starting the installer.
+        /// Runs when the download completed without an error or a cancel request; fills in the
+        /// file details shown to the user and enables starting the installer.
         /// </summary>
         private void PopulateFileInfo () {
             Model.FileReady = true;
@@ -137,11 +137,11 @@ namespace dordaNix.Services
         }
 
         /// <summary>
-        /// Fires for success, cancel and error alike; the current state decides whether this
-        /// becomes Done or Clean.
+        /// Fires for success, cancel and error alike. An error that is not a cancel fails the
+        /// download; otherwise the current state decides whether this becomes Done or Clean.
         /// </summary>
         void OnCompleteInternal(object sender, AsyncCompletedEventArgs e) {
-            Transition(DownloadEvent.Stopped);
+            Transition(e.Error != null && !e.Cancelled ? DownloadEvent.DownloadFailed : DownloadEvent.Stopped);
         }
     }
 }

@@ -42,11 +42,15 @@ namespace dordaNix.Views
 
         PrereqStep CreateStepView(PrereqStepState step)
         {
-            if (step == flowModel.StepReg.STEP_AUTO_CHECK)
+            if (step == flowModel.StepReg.STEP_MANUAL_CHECK)
             {
-                return new StepAutoPrereq(controllerRegistry);
+                return new StepManualPrereq(controllerRegistry);
             }
-            return new PrereqStep();
+            if (step == flowModel.StepReg.STEP_DOWNLOAD_CHECK)
+            {
+                return new StepDownload(controllerRegistry);
+            }
+            return new StepAutoPrereq(controllerRegistry);
         }
 
         /// <summary>

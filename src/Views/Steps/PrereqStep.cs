@@ -1,4 +1,5 @@
 using dordaNix.Controllers;
+using System;
 using System.Windows.Forms;
 
 namespace dordaNix.Views.Steps
@@ -15,6 +16,21 @@ namespace dordaNix.Views.Steps
 
         public virtual void Configure()
         {
+        }
+
+        /// <summary>
+        /// Model notifications can arrive on a worker thread, so the update is marshalled onto the
+        /// UI thread, as StepAutoPrereq.SafeUpdateFromModel does.
+        /// </summary>
+        protected void SafeUpdate(Action update)
+        {
+            try
+            {
+                this.Invoke((MethodInvoker)delegate {
+                    update();
+                });
+            }
+            catch { } // in case its disposed
         }
     }
 }
