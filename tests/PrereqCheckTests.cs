@@ -110,6 +110,13 @@ namespace dordaNix.Tests
         }
 
         [Fact]
+        public void ReportHasErrorsOnlyWithAnErrorResult()
+        {
+            Assert.True(Report(new CheckStatusSuccess(), new CheckStatusError()).HasAnyErrors());
+            Assert.False(Report(new CheckStatusRunFailure(), new CheckStatusWarning(), new CheckStatusSuccess()).HasAnyErrors());
+        }
+
+        [Fact]
         public void ManualReviewListsTheChecksThatDidNotPass()
         {
             var report = Report(new CheckStatusWarning(), new CheckStatusError(), new CheckStatusSuccess(), new CheckStatusError());

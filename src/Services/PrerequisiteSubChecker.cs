@@ -67,7 +67,7 @@ namespace dordaNix.Services
         }
 
         /// <summary>
-        /// Returns false as soon as any result has the error status and true otherwise.
+        /// Returns true as soon as any result has the error status and false otherwise.
         /// </summary>
         public Boolean HasAnyErrors()
         {
@@ -75,10 +75,10 @@ namespace dordaNix.Services
             {
                 if (result.status.Name == new CheckStatusError().Name)
                 {
-                    return false;
+                    return true;
                 }
             }
-            return true;
+            return false;
         }
 
         /// <summary>
