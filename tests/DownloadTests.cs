@@ -5,6 +5,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Threading;
 using Xunit;
 
@@ -15,16 +16,34 @@ namespace dordaNix.Tests
     /// </summary>
     class QueuedSynchronizationContext : SynchronizationContext
     {
-        readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+        readonly BlockingCollection<(SendOrPostCallback callback, object state)> queue =
+            new BlockingCollection<(SendOrPostCallback callback, object state)>();
 
-        public override void Post(SendOrPostCallback d, object state) => queue.Add(() => d(state));
+        public override void Post(SendOrPostCallback d, object state) => queue.Add((d, state));
 
         public void RunUntil(Func<bool> done)
         {
             while (!done())
             {
-                Assert.True(queue.TryTake(out var action, TimeSpan.FromMinutes(2)));
-                action();
+                Assert.True(queue.TryTake(out var item, TimeSpan.FromMinutes(2)));
+                item.callback(item.state);
+            }
+        }
+
+        /// <summary>
+        /// Runs what the download posts ahead of its completion and leaves the completion queued.
+        /// </summary>
+        public void RunUntilCompletionQueued()
+        {
+            while (true)
+            {
+                Assert.True(queue.TryTake(out var item, TimeSpan.FromMinutes(2)));
+                if (item.callback.Method.DeclaringType.FullName.StartsWith(typeof(WebClient).FullName))
+                {
+                    queue.Add(item);
+                    return;
+                }
+                item.callback(item.state);
             }
         }
     }
@@ -74,6 +93,22 @@ namespace dordaNix.Tests
 
             Assert.Equal(DownloadState.Clean, controller.Model.State);
             Assert.False(File.Exists(SysInfo.InstallerDownloadDest));
+        }
+
+        [Fact]
+        public void CancelAsTheDownloadFailsEndsCleanAndCanStartOver()
+        {
+            SynchronizationContext.SetSynchronizationContext(events);
+            controller.Toggle();
+            events.RunUntilCompletionQueued();
+            controller.Toggle();
+            Assert.Equal(DownloadState.Canceling, controller.Model.State);
+            events.RunUntil(() => controller.Model.State != DownloadState.Canceling);
+
+            Assert.Equal(DownloadState.Clean, controller.Model.State);
+            Assert.False(File.Exists(SysInfo.InstallerDownloadDest));
+            controller.Toggle();
+            Assert.Equal(DownloadState.Downloading, controller.Model.State);
         }
     }
 }

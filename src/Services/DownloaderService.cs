@@ -33,6 +33,7 @@ namespace dordaNix.Services
                         {(DownloadState.Downloading, DownloadEvent.DownloadFailed), (DownloadState.Failed, DeleteDownloadFile)},
                         {(DownloadState.Downloading, DownloadEvent.Stopped), (DownloadState.Done, PopulateFileInfo)},
                         {(DownloadState.Canceling, DownloadEvent.Stopped), (DownloadState.Clean, DeleteDownloadFile)},
+                        {(DownloadState.Canceling, DownloadEvent.DownloadFailed), (DownloadState.Clean, DeleteDownloadFile)},
                     };
 
         /// <summary>
@@ -137,8 +138,9 @@ namespace dordaNix.Services
         }
 
         /// <summary>
-        /// Fires for success, cancel and error alike. An error that is not a cancel fails the
-        /// download; otherwise the current state decides whether this becomes Done or Clean.
+        /// Fires for success, cancel and error alike. An error that is not a cancel fails a running
+        /// download; otherwise, and whenever a cancel was requested, the current state decides
+        /// whether this becomes Done or Clean.
         /// </summary>
         void OnCompleteInternal(object sender, AsyncCompletedEventArgs e) {
             Transition(e.Error != null && !e.Cancelled ? DownloadEvent.DownloadFailed : DownloadEvent.Stopped);
