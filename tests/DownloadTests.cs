@@ -48,6 +48,15 @@ namespace dordaNix.Tests
         }
     }
 
+    /// <summary>
+    /// Serves the installer's address from a local file while one is set, as a live server would.
+    /// </summary>
+    class LocalInstallerRequests : IWebRequestCreate
+    {
+        public static string Installer;
+        public WebRequest Create(Uri uri) => Installer == null ? WebRequest.CreateHttp(uri) : WebRequest.Create(new Uri(Installer));
+    }
+
     public class DownloadTests
     {
         readonly QueuedSynchronizationContext events = new QueuedSynchronizationContext();
@@ -80,6 +89,29 @@ namespace dordaNix.Tests
             Assert.Equal(DownloadState.Downloading, controller.Model.State);
             events.RunUntil(() => controller.Model.State != DownloadState.Downloading);
             Assert.Equal(DownloadState.Failed, controller.Model.State);
+        }
+
+        [Fact]
+        public void UnsignedInstallerIsDownloadedButNotAllowedToStart()
+        {
+            LocalInstallerRequests.Installer = Path.GetTempFileName();
+            File.WriteAllText(LocalInstallerRequests.Installer, "not a signed installer");
+            WebRequest.RegisterPrefix("https://installer-artifacts.example/", new LocalInstallerRequests());
+            try
+            {
+                SynchronizationContext.SetSynchronizationContext(events);
+                controller.Toggle();
+                events.RunUntil(() => controller.Model.State != DownloadState.Downloading);
+            }
+            finally
+            {
+                LocalInstallerRequests.Installer = null;
+            }
+
+            Assert.Equal(DownloadState.Done, controller.Model.State);
+            Assert.True(controller.Model.FileReady);
+            Assert.Equal("Unknown", controller.Model.SignerName);
+            Assert.False(controller.Model.AllowStart);
         }
 
         [Fact]

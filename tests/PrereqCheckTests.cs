@@ -90,6 +90,14 @@ namespace dordaNix.Tests
             Assert.IsType<CheckStatusSuccess>(new TestPortChecker("Check open ports", 1, 2, 3).GetStatus());
         }
 
+        [Fact]
+        public void UnresolvedCNameRecordIsNotFound()
+        {
+            var status = new CNRecordChecker().GetStatus();
+            Assert.IsType<CheckStatusWarning>(status);
+            Assert.Equal("Not found", status.actual);
+        }
+
         static PrerequisiteReport Report(params CheckStatus[] statuses)
         {
             return new PrerequisiteReport

@@ -38,14 +38,14 @@ namespace dordaNix.Services
 
         /// <summary>
         /// Runs when the download completed without an error or a cancel request; fills in the
-        /// file details shown to the user and enables starting the installer.
+        /// file details shown to the user and enables starting the installer if it is signed.
         /// </summary>
         private void PopulateFileInfo () {
             Model.FileReady = true;
             Model.Md5 = WindowsUtils.CalcFileMd5(SysInfo.InstallerDownloadDest);
             Model.FileVersion = WindowsUtils.FindFileVersion(SysInfo.InstallerDownloadDest);
             Model.SignerName = FindSignerName();
-            Model.AllowStart = true;
+            Model.AllowStart = IsFileSigned();
 
         }
 
@@ -103,8 +103,9 @@ namespace dordaNix.Services
         {
             Model.State = DownloadState.Downloading;
 
-            // Handlers are added on every start, so each restart adds another set of subscriptions
-            // to the same client.
+            // Removed first, so a restart does not subscribe the handlers to the client again.
+            client.DownloadProgressChanged -= OnProgressInternal;
+            client.DownloadFileCompleted -= OnCompleteInternal;
             client.DownloadProgressChanged += OnProgressInternal;
             client.DownloadFileCompleted += OnCompleteInternal;
             client.DownloadFileAsync(new Uri("https://installer-artifacts.example/artifacts/release/installer/latest/selrevoBundle-latest.exe?sp=r&st=2020-09-16T19:21:19Z&se=2022-10-01T03:21:19Z&spr=https&sv=2019-12-12&sr=b&sig=SAS_SIGNATURE_PLACEHOLDER"), SysInfo.InstallerDownloadDest);

@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Sockets;
 
 namespace dordaNix.Services.PrereqCheckers
 {
@@ -14,9 +15,16 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override CheckStatus GetStatus()
         {
-            // GetHostEntry throws when the name does not resolve, so an unresolved name never
-            // reaches the warning below.
-            if (string.IsNullOrEmpty(Dns.GetHostEntry(CNAME).HostName))
+            string hostName = "";
+            try
+            {
+                hostName = Dns.GetHostEntry(CNAME).HostName;
+            }
+            catch (SocketException)
+            {
+                // GetHostEntry throws when the name does not resolve: the record is not found.
+            }
+            if (string.IsNullOrEmpty(hostName))
             {
                 return new CheckStatusWarning
                 {

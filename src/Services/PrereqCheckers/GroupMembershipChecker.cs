@@ -19,7 +19,7 @@ namespace dordaNix.Services.PrereqCheckers
         public override CheckStatus GetStatus()
         {
             // Check the group membership
-            var domainContext = new PrincipalContext(ContextType.Domain, Environment.UserDomainName);
+            using var domainContext = new PrincipalContext(ContextType.Domain, Environment.UserDomainName);
             // The user and the group are both looked up in the current user's domain; if either
             // one is not found the lookup yields null and IsMemberOf throws.
             using (UserPrincipal userPrincipal = UserPrincipal.FindByIdentity(domainContext, IdentityType.SamAccountName, userName))

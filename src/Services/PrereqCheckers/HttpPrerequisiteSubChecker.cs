@@ -17,7 +17,7 @@ namespace dordaNix.Services.PrereqCheckers
             {
                 // GetResponse throws WebException for non-success status codes, so only 2xx
                 // responses reach the success path below.
-                var response = (HttpWebResponse)WebRequest.Create(Url).GetResponse();
+                using var response = (HttpWebResponse)WebRequest.Create(Url).GetResponse();
                 statusCode = response.StatusCode;
             }
             catch (WebException ex)

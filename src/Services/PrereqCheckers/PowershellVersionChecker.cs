@@ -5,7 +5,7 @@ namespace dordaNix.Services.PrereqCheckers
     class PowershellVersionChecker : PrerequisiteSubChecker
     {
         /// <summary>
-        /// Used only in the expected-value text; the comparison below uses its own literal.
+        /// The lowest major version that passes, also shown in the expected-value text.
         /// </summary>
         private const string MIN_VALUE = "5";
 
@@ -25,9 +25,8 @@ namespace dordaNix.Services.PrereqCheckers
                powershellInstance.AddScript("$PSVersionTable.PSVersion.Major");
 
                 actual = powershellInstance.Invoke()[0].ToString();
-                // Only major version 5 passes, so a major version such as 7 is reported as an
-                // error.
-                checkVersion = (actual == "5");
+                // Major version 5 and any later one, such as 7, pass.
+                checkVersion = int.Parse(actual) >= int.Parse(MIN_VALUE);
             }
 
             if(!checkVersion)

@@ -131,7 +131,7 @@ namespace dordaNix.Services.PrereqCheckers
             // The Windows features fix is applied before every module fix.
             new WindowsFeaturesChecker().RunFix();
             string args = $"Import-Module -Force -DisableNameChecking -Name {SysInfo.GetPowershellScriptPath()}; {PsFuncName} {PsFuncArguments}";
-            var process = new System.Diagnostics.Process();
+            using var process = new System.Diagnostics.Process();
             process.StartInfo.FileName = SysInfo.PowershellPath;
             process.StartInfo.UseShellExecute = false;
             process.StartInfo.RedirectStandardOutput = true;
@@ -141,13 +141,14 @@ namespace dordaNix.Services.PrereqCheckers
             process.StartInfo.EnvironmentVariables["SELREVO_SERVER_USERNAME"] = SysInfo.FullSelrevoServerUser;
 
             process.Start();
-            // Output is read only after exit; a nonzero exit code is raised with that output as
-            // the message.
+            // Output is read to its end before the wait, so a full pipe cannot block the exit; a
+            // nonzero exit code is raised with that output as the message.
+            string output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
 
             if (process.ExitCode != 0)
             {
-                throw new FixFailedError(GetTitle() + ": Error: " + process.StandardOutput.ReadToEnd());
+                throw new FixFailedError(GetTitle() + ": Error: " + output);
             }
         }
     }

@@ -60,7 +60,7 @@ namespace dordaNix.Services.PrereqCheckers
             string psArguments = $"Import-Module -Force -DisableNameChecking -Name {Config.SysInfo.GetPowershellScriptPath()}; " +
                 $"{"Test-UserHasRight"} '{userName?.Replace("'", "''")}' {PrivilegeId}";
 
-            Process process = new Process();
+            using Process process = new Process();
 
             // Configure the process using the StartInfo properties.
             process.StartInfo.FileName = Config.SysInfo.PowershellPath;
@@ -70,12 +70,12 @@ namespace dordaNix.Services.PrereqCheckers
             process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
             process.Start();
-            // Waits before reading the redirected output. If the script writes more than the pipe
-            // buffer can hold, the child blocks and this wait never returns.
+            // Reads the redirected output before waiting, so a script that writes more than the
+            // pipe buffer can hold does not block.
+            string output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
 
             int exitCode = process.ExitCode;
-            string output = process.StandardOutput.ReadToEnd();
 
             if (exitCode != 0)
             {

@@ -33,6 +33,7 @@ namespace dordaNix.Services.PrereqCheckers
                 };
             }
 
+            using (domainContext)
             using (UserPrincipal u = UserPrincipal.FindByIdentity(domainContext, IdentityType.SamAccountName, userName))
             {
                 // FindByIdentity returns null when no account matches the name, so an unknown user

@@ -63,7 +63,7 @@ namespace dordaNix.Services.PrereqCheckers
             string psArguments = $"Import-Module -Force -DisableNameChecking -Name {Config.SysInfo.GetPowershellScriptPath()}; " +
                 $"{"Install-gytWindowsFeature"} {featureName}";
 
-            Process process = new Process();
+            using Process process = new Process();
 
             // Configure the process using the StartInfo properties.
             process.StartInfo.FileName = Config.SysInfo.PowershellPath;
@@ -73,13 +73,14 @@ namespace dordaNix.Services.PrereqCheckers
             process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
             process.Start();
-            // Output is read only after the exit and only when the process fails, so a large
-            // amount of output could block the wait.
+            // Output is read to its end before the wait, so a large amount of output cannot block
+            // it; it is reported only when the process fails.
+            string output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
 
             if (process.ExitCode != 0)
             {
-                throw new FixFailedError($"{GetTitle()}: Error: {process.StandardOutput.ReadToEnd()}");
+                throw new FixFailedError($"{GetTitle()}: Error: {output}");
             }
         }
 
