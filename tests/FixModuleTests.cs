@@ -45,6 +45,7 @@ namespace dordaNix.Tests
                 var fix = Assert.Throws<FixFailedError>(() => new AdministratorChecker().RunFix());
                 Assert.EndsWith(new string('x', 200000), fix.Message);
                 Assert.Throws<FixFailedError>(() => new LogonAsABatchPrivilegeChecker().IsPermGranted());
+                Assert.IsType<CheckStatusSuccess>(new FirewallStatusChecker().GetStatus());
             });
             Assert.True(runs.Wait(TimeSpan.FromMinutes(1)));
         }

@@ -1,8 +1,12 @@
 using dordaNix.Controllers;
 using dordaNix.Services;
 using dordaNix.Services.PrereqCheckers;
+using dordaNix.Utils;
 using System;
+using System.Diagnostics;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 
@@ -96,6 +100,22 @@ namespace dordaNix.Tests
             var status = new CNRecordChecker().GetStatus();
             Assert.IsType<CheckStatusWarning>(status);
             Assert.Equal("Not found", status.actual);
+        }
+
+        [Fact]
+        public void PortThatDropsConnectionsIsClosedWithinTheTimeout()
+        {
+            // Nothing accepts, so once the backlog is full the port drops further attempts.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start(1);
+            var host = IPAddress.Loopback.ToString();
+            var port = new[] { ((IPEndPoint)listener.LocalEndpoint).Port };
+            while (WindowsUtils.TestRemoteComputerConnectivityTCP(host, port)) { }
+
+            var watch = Stopwatch.StartNew();
+            Assert.False(WindowsUtils.TestRemoteComputerConnectivityTCP(host, port));
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(5), watch.Elapsed.ToString());
+            listener.Stop();
         }
 
         static PrerequisiteReport Report(params CheckStatus[] statuses)

@@ -45,6 +45,8 @@ namespace dordaNix.Utils
                 string script = "Import-Module ActiveDirectory; (Get-Acl \"AD:" + GetDomainDCSyntax() + "\").access | Where-Object {$_.IdentityReference -like '" + escapedUsername + "'} | % { $_.ObjectType }";
                 powerShell.AddScript(script);
                 Collection<PSObject> PSOutput = powerShell.Invoke();
+                if (powerShell.HadErrors)
+                    throw powerShell.Streams.Error[0].Exception;
                 return PSOutput.Select(value => value.ToString()).ToArray();
             }
         }
@@ -62,7 +64,8 @@ namespace dordaNix.Utils
 
         /// <summary>
         /// Returns one string per OU whose ACL passes the script's AreAccessRulesProtected filter;
-        /// an empty array means no OU matched.
+        /// an empty array means no OU matched. An error of the query, such as a missing directory
+        /// module, is thrown.
         /// </summary>
         public static string[] GetAllDomainOUsWithDisabledInheritance()
         {
@@ -70,7 +73,10 @@ namespace dordaNix.Utils
             using (var powerShell = PowerShell.Create())
             {
                 powerShell.AddScript(powershellScript);
-                return powerShell.Invoke().Select(line => line.ToString()).ToArray();          
+                var ouNames = powerShell.Invoke().Select(line => line.ToString()).ToArray();
+                if (powerShell.HadErrors)
+                    throw powerShell.Streams.Error[0].Exception;
+                return ouNames;
             }
         }
     }

@@ -67,7 +67,7 @@ namespace dordaNix.Utils
 
             try
             {
-                var p = new Process { StartInfo = new ProcessStartInfo
+                using var p = new Process { StartInfo = new ProcessStartInfo
                 {
                     WindowStyle = ProcessWindowStyle.Hidden,
                     FileName = "reg.exe",
@@ -112,6 +112,8 @@ namespace dordaNix.Utils
             while (sc.Status != status && attempts > 0)
             {
                 Thread.Sleep(1000); 
+                // Status is cached until refreshed.
+                sc.Refresh();
                 attempts--;
             }
 
@@ -134,8 +136,8 @@ namespace dordaNix.Utils
 
         /// <summary>
         /// Imports the script module and calls funcName with the parameters joined by spaces, with
-        /// no quoting. It blocks until PowerShell exits, and the caller reads the redirected stdout
-        /// from the returned Process.
+        /// no quoting. It returns the started Process without waiting, so the caller reading its
+        /// redirected stdout to the end keeps a large output from filling the pipe.
         /// </summary>
         public static Process RunPsFunc(string funcName, params string[] parameters)
         {
@@ -150,8 +152,6 @@ namespace dordaNix.Utils
             powershell.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
             powershell.Start();
-
-            powershell.WaitForExit();
 
             return powershell;
         }
@@ -195,11 +195,12 @@ namespace dordaNix.Utils
                 using (var client = new System.Net.Sockets.TcpClient())
                 {
                     var result = client.BeginConnect(host, port, null, null);
-                    // WaitOne returns false on timeout. EndConnect then either blocks until the
-                    // attempt completes or throws on a refused connection, and any exception is
-                    // reported as closed.
+                    // WaitOne returns false on timeout, and the attempt is then dropped. One that
+                    // completed in time makes EndConnect throw on a refused connection, and any
+                    // exception is reported as closed.
                     var success = result.AsyncWaitHandle.WaitOne(timeout);
-                    client.EndConnect(result);
+                    if (success)
+                        client.EndConnect(result);
 
                     return success;
                 }
@@ -227,7 +228,7 @@ namespace dordaNix.Utils
         {
             bool isAdmin = false;
 
-            PrincipalContext ctx = new PrincipalContext(ContextType.Machine);
+            using PrincipalContext ctx = new PrincipalContext(ContextType.Machine);
             try
             {
                 // Direct approach
@@ -240,7 +241,8 @@ namespace dordaNix.Utils
 
                 if (isAdmin == false)
                 {
-                    using (UserPrincipal user = UserPrincipal.FindByIdentity(new PrincipalContext(ContextType.Domain, Environment.UserDomainName), IdentityType.SamAccountName, userName))
+                    using (var domainContext = new PrincipalContext(ContextType.Domain, Environment.UserDomainName))
+                    using (UserPrincipal user = UserPrincipal.FindByIdentity(domainContext, IdentityType.SamAccountName, userName))
                     {
                         using (var groups = user.GetGroups())
                         {
@@ -407,9 +409,8 @@ namespace dordaNix.Utils
       {
             try
             { 
-               // The local socket binds to the same port number as the remote one, so this fails
-               // when that port is already in use locally.
-               using(System.Net.Sockets.UdpClient udpClient = new System.Net.Sockets.UdpClient(port))
+               // The local socket takes any free port, so a port in use locally does not matter.
+               using(System.Net.Sockets.UdpClient udpClient = new System.Net.Sockets.UdpClient())
                { 
                   System.Net.Sockets.Socket socketInstance = udpClient.Client;
                   socketInstance.ReceiveTimeout = (int)timeout.TotalMilliseconds;
@@ -475,13 +476,13 @@ namespace dordaNix.Utils
 
       /// <summary>
       /// The module name is single-quoted with inner single quotes doubled for PowerShell, and
-      /// double quotes are dropped. A nonzero exit code from PowerShell is treated as the module
-      /// not being available.
+      /// double quotes are dropped. A failed import stops PowerShell with a nonzero exit code,
+      /// which is treated as the module not being available.
       /// </summary>
       public static bool IsPowershellModuleEnabled(string moduleName)
         { 
             string quotedModuleName = "'" + (moduleName ?? "").Replace("\"", "").Replace("'", "''") + "'";
-            string psCommand = $"Import-Module -Force -DisableNameChecking -Name {quotedModuleName}; Get-Module {quotedModuleName}";
+            string psCommand = $"Import-Module -Force -DisableNameChecking -ErrorAction Stop -Name {quotedModuleName}; Get-Module {quotedModuleName}";
 
              Process powershell = new Process();
             powershell.StartInfo.FileName = SysInfo.PowershellPath;
