@@ -68,9 +68,11 @@ namespace dordaNix.Views
                 // Windows Forms thread exception handling.
                 checkResult.checker.RunFix();
                 MessageBox.Show(checkerTitle + ": Fix completed successfully");
-                // On success the row shows the success icon without running the check again.
+                // On success the row shows the success status, for the icon and the tooltip alike,
+                // without running the check again.
                 btnFix.Visible = false;
-                SetStatus("success");
+                checkResult.status = new CheckStatusSuccess();
+                SetStatus(checkResult.status.Name);
             }
             catch (FixFailedError e1)
             {

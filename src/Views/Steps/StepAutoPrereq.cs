@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace dordaNix.Views.Steps
@@ -92,11 +93,11 @@ namespace dordaNix.Views.Steps
             progPreqCheck.Visible = Model.IsRunning;
             lblProgressText.Visible = Model.IsRunning;
 
-            // SetFreeze runs before ShowResults, so the ResultLine widgets rebuilt below are not
-            // frozen here. They keep whatever state they are created with.
-            SetFreeze(Model.IsRunning);
-
+            // ShowResults runs before SetFreeze, so the ResultLine widgets it rebuilds are frozen
+            // too while the checks or fixes run.
             ShowResults();
+
+            SetFreeze(Model.IsRunning);
             grpResults.Visible = Model.Report != null;
         }
 
@@ -171,12 +172,15 @@ namespace dordaNix.Views.Steps
         }
 
         /// <summary>
-        /// Rebuilds the result list from scratch on every Model update. Rows are stacked by index
-        /// times row height, e.g. the third row (line 2) with height 40 sits at Top = 80.
+        /// Rebuilds the result list from scratch on every Model update, disposing the rows it
+        /// removes. Rows are stacked by index times row height, e.g. the third row (line 2) with
+        /// height 40 sits at Top = 80.
         /// </summary>
         void ShowResults()
         {
+            var removedLines = pnlResults.Controls.OfType<ResultLine>().ToList();
             pnlResults.Controls.Clear();
+            removedLines.ForEach(removedLine => removedLine.Dispose());
             if (Model.Report == null)
                 return;
 
