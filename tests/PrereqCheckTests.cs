@@ -21,7 +21,7 @@ namespace dordaNix.Tests
         readonly Func<CheckStatus> status;
         public TestChecker(string title, Func<CheckStatus> status) { this.title = title; this.status = status; }
         public override string GetTitle() => title;
-        public override string GetExepected() => "";
+        public override string GetExpected() => "";
         public override CheckStatus GetStatus() => status();
     }
 

@@ -155,7 +155,7 @@ namespace dordaNix.Config
             }
         }
 
-        public static string PreqreqLogPath
+        public static string PrereqLogPath
         {
             get
             {

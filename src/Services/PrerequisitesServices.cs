@@ -115,7 +115,7 @@ namespace dordaNix.Services
             Model.IsRunning = true;
             Model.Report = null;
             Model.Action = PrereqAction.Check;
-            bool areChecksSucessfull = true;
+            bool areChecksSuccessful = true;
 
             foreach (PrerequisiteSubChecker checker in Checkers)
             {
@@ -131,7 +131,7 @@ namespace dordaNix.Services
                 try
                 {
                     status = checker.GetStatus();
-                    status.expected = checker.GetExepected();
+                    status.expected = checker.GetExpected();
                 }
                 catch (Exception e)
                 {
@@ -142,7 +142,7 @@ namespace dordaNix.Services
                 // Continuing is blocked by any check that is not successful and whose checker
                 // reports it cannot continue; CanContinueWhenInvalid runs the check again to
                 // decide.
-                areChecksSucessfull &= (status.IsSuccessful || checker.CanContinueWhenInvalid);
+                areChecksSuccessful &= (status.IsSuccessful || checker.CanContinueWhenInvalid);
                 checkResults.Add(new CheckResult { checker = checker, status = status });
             }
 
@@ -152,7 +152,7 @@ namespace dordaNix.Services
             Model.Report = new PrerequisiteReport { checkResults = checkResults };
             Model.IsRunning = false;
             Model.IsFixAllAvailable = IsFixAllAvailable();
-            Model.FlowStep.CanContinue = areChecksSucessfull;
+            Model.FlowStep.CanContinue = areChecksSuccessful;
             Model.FlowStep.NoNextReason = "Please fix the errors to continue";
             Model.flowModel.Notify();
             Model.Notify();

@@ -22,11 +22,11 @@ namespace dordaNix.Utils
             { "f30e3bbe-9ff0-11d1-b603-0000f80367c1", "Manage Group Policy links" },
             { "f30e3bbf-9ff0-11d1-b603-0000f80367c1", "Manage Group Policy links" }
         };
-        public static readonly Dictionary<string, string> GENERATE_RESULTANT_SET_OF_POLICY_PLANNING_DESCRITORS = new Dictionary<string, string>
+        public static readonly Dictionary<string, string> GENERATE_RESULTANT_SET_OF_POLICY_PLANNING_DESCRIPTORS = new Dictionary<string, string>
         {
                 {"b7b1b3dd-ab09-4242-9e30-9980e5d322f7", "Generate Resultant Set of Policy (Planning)"}
         };
-        public static readonly Dictionary<string, string> GENERATE_RESULTANT_SET_OF_POLICY_LOGGING_DESCRITORS = new Dictionary<string, string>
+        public static readonly Dictionary<string, string> GENERATE_RESULTANT_SET_OF_POLICY_LOGGING_DESCRIPTORS = new Dictionary<string, string>
         {
                 {"b7b1b3de-ab09-4242-9e30-9980e5d322f7", "Generate Resultant Set of Policy (Logging)"}
         };

@@ -23,7 +23,7 @@ namespace dordaNix.Services.PrereqCheckers
         /// display.
         /// </summary>
         static readonly Dictionary<string, string> REQUIRED_PERMISSIONS = new Dictionary<string, string>()
-            .Union(ActiveDirectoryUtils.GENERATE_RESULTANT_SET_OF_POLICY_PLANNING_DESCRITORS)
+            .Union(ActiveDirectoryUtils.GENERATE_RESULTANT_SET_OF_POLICY_PLANNING_DESCRIPTORS)
             .ToDictionary(dictionary => dictionary.Key, dictionary => dictionary.Value);
 
         public override CheckStatus GetStatus()
@@ -55,11 +55,11 @@ namespace dordaNix.Services.PrereqCheckers
 
             return new CheckStatusSuccess
             {
-                actual = GetExepected()
+                actual = GetExpected()
             };
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return string.Join(", ", REQUIRED_PERMISSIONS.Values.Distinct().ToArray());
         }

@@ -26,11 +26,11 @@ namespace dordaNix.Services.PrereqCheckers
             }
             return new CheckStatusSuccess
             {
-                actual = GetExepected()
+                actual = GetExpected()
             };
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return $"User {userName} is local administrator on the selrevo app machine";
         }

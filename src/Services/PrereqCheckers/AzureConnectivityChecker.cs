@@ -5,7 +5,7 @@ namespace dordaNix.Services.PrereqCheckers
     /// </summary>
     abstract class CloudConnectivityChecker : HttpPrerequisiteSubChecker
     {
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return "Available";
         }
@@ -38,7 +38,7 @@ namespace dordaNix.Services.PrereqCheckers
         /// </summary>
         public override string Url => "https://admin.microsoft.com/";
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return "Available";
         }

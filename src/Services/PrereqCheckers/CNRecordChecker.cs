@@ -33,11 +33,11 @@ namespace dordaNix.Services.PrereqCheckers
             }
             return new CheckStatusSuccess
             {
-                actual = GetExepected()
+                actual = GetExpected()
             };
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return "Record set";
         }

@@ -31,7 +31,7 @@ namespace dordaNix.Services.PrereqCheckers
             };
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return $"Min {MIN_CORES} cores";
         }

@@ -32,7 +32,7 @@ namespace dordaNix.Services.PrereqCheckers
                 // reported as a warning with "Disabled".
                 if (value != null && Convert.ToInt32(value) == (0))
                 {
-                    return new CheckStatusSuccess { actual = GetExepected() };
+                    return new CheckStatusSuccess { actual = GetExpected() };
                 }
                 else
                 {
@@ -41,7 +41,7 @@ namespace dordaNix.Services.PrereqCheckers
             }
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return "Enabled";
         }

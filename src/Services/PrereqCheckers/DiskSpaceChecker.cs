@@ -36,7 +36,7 @@ namespace dordaNix.Services.PrereqCheckers
             };
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return $"{MIN_FREE_GIB}";
         }

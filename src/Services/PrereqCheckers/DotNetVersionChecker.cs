@@ -40,7 +40,7 @@ namespace dordaNix.Services.PrereqCheckers
             }
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return $".Net framework version {MIN_VERSION} ({MIN_VERSION_NAME})";
         }

@@ -41,11 +41,11 @@ namespace dordaNix.Services.PrereqCheckers
             }
             return new CheckStatusSuccess
             {
-                actual = GetExepected()
+                actual = GetExpected()
             };
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return "The specified ports are open";
         }

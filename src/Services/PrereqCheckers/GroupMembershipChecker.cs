@@ -30,7 +30,7 @@ namespace dordaNix.Services.PrereqCheckers
                     {
                         return new CheckStatusSuccess
                         {
-                            actual = GetExepected()
+                            actual = GetExpected()
                         };
                     }
                     return new CheckStatusWarning
@@ -41,7 +41,7 @@ namespace dordaNix.Services.PrereqCheckers
             }
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return $"User {userName} is member of group \"{GROUP_NAME}\"";
         }

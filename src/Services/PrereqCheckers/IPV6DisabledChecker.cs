@@ -32,7 +32,7 @@ namespace dordaNix.Services.PrereqCheckers
             {
                 return new CheckStatusSuccess
                 {
-                    actual = GetExepected()
+                    actual = GetExpected()
                 };
             }
 
@@ -42,7 +42,7 @@ namespace dordaNix.Services.PrereqCheckers
             };
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return "Disabled";
         }

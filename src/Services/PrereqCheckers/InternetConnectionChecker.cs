@@ -12,7 +12,7 @@ namespace dordaNix.Services.PrereqCheckers
             return "Check internet connection (Make http request)";
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return "Available";
         }

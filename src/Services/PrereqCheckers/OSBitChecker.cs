@@ -27,11 +27,11 @@ namespace dordaNix.Services.PrereqCheckers
             }
             return new CheckStatusSuccess
             {
-                actual = GetExepected()
+                actual = GetExpected()
             };
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return WINDOWS_64_BIT;
         }

@@ -52,7 +52,7 @@ namespace dordaNix.Services.PrereqCheckers
             };
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return $"Not restricted";
         }

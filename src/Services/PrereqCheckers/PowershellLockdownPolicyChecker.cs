@@ -33,7 +33,7 @@ namespace dordaNix.Services.PrereqCheckers
             };
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return $"Forbidden values: {string.Join(", ", POWERSHELL_LOCKDOWN_POLICY_FORBIDDEN_VALUES)}";
         }

@@ -24,7 +24,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         protected string userName;
 
-        public abstract string GetExepected();
+        public abstract string GetExpected();
         public abstract string GetTitle();
 
         public abstract CheckStatus GetStatus();
@@ -62,7 +62,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         private const string FW_OPEN_FUNC_NAME = "Is-FwOpen";
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return "OK";
         }
@@ -88,21 +88,21 @@ namespace dordaNix.Services.PrereqCheckers
 
     class BrowserChecker : PrerequisiteSubChecker
     {
-        private const string CHK_BROSWER = "Check-Browser";
+        private const string CHK_BROWSER = "Check-Browser";
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return "A recommended browser is installed";
         }
 
         public override CheckStatus GetStatus()
         {
-            string results = WindowsUtils.RunPsFunc(CHK_BROSWER).StandardOutput.ReadToEnd();
+            string results = WindowsUtils.RunPsFunc(CHK_BROWSER).StandardOutput.ReadToEnd();
             // Success is detected by the substring " OK" with its leading space anywhere in the
             // script output.
             if (results.Contains(" OK"))
             {
-                return new CheckStatusSuccess { actual = GetExepected() };
+                return new CheckStatusSuccess { actual = GetExpected() };
             }
             return new CheckStatusError { actual = results };
         }
@@ -177,7 +177,7 @@ namespace dordaNix.Services.PrereqCheckers
             return "Supported OS version";
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             string allowedOSVersions = string.Join(", ", ALLOWED_VERSIONS.Keys);
             string plainTextVersions = string.Join(", ", ALLOWED_VERSIONS.Values);
@@ -204,7 +204,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         const int MAX_UPTIME_HOURS = 24;
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return $"Max {MAX_UPTIME_HOURS} hours";
         }
@@ -233,7 +233,7 @@ namespace dordaNix.Services.PrereqCheckers
     class OUInheritanceChecker : PrerequisiteSubChecker
 
     {
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return "All OU allow ineritance";
         }

@@ -88,7 +88,7 @@ namespace dordaNix.Services.PrereqCheckers
             return output.Trim() == "True";
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return $"User {userName} should have the privilege {PrivilegeName} ({PrivilegeId})";
         }

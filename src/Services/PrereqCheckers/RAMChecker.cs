@@ -34,7 +34,7 @@ namespace dordaNix.Services.PrereqCheckers
             };
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return $"Min {MIN_RAM_GB} GiB";
         }

@@ -47,12 +47,12 @@ namespace dordaNix.Services.PrereqCheckers
                 }
                 return new CheckStatusSuccess
                 {
-                    actual = GetExepected()
+                    actual = GetExpected()
                 };
             }
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return $"User {userName} is active";
         }

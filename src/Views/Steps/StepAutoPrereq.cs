@@ -107,17 +107,17 @@ namespace dordaNix.Views.Steps
         /// </summary>
         void ConfigureScreen()
         {
-            SetModalDimentions(530, 570);
+            SetModalDimensions(530, 570);
             usernameTextbox.Text = SysInfo.selrevoServerUsername;
             domainName.Text = GetDomainName() + " \\";
         }
 
-        void SetModalDimentions(int width, int height)
+        void SetModalDimensions(int width, int height)
         {
-            var newDimentions = new Size(width, height);
-            this.MinimumSize = newDimentions;
-            this.MaximumSize = newDimentions;
-            this.Size = newDimentions;
+            var newDimensions = new Size(width, height);
+            this.MinimumSize = newDimensions;
+            this.MaximumSize = newDimensions;
+            this.Size = newDimensions;
         }
 
         string GetDomainName()
@@ -254,7 +254,7 @@ namespace dordaNix.Views.Steps
 
         /// <summary>
         /// Assumes Model.Report is not null. The Export button sits inside grpResults, which is
-        /// shown only when a report exists. The file at PreqreqLogPath is overwritten on each
+        /// shown only when a report exists. The file at PrereqLogPath is overwritten on each
         /// export.
         /// </summary>
         void ExportResults()
@@ -265,9 +265,9 @@ namespace dordaNix.Views.Steps
                 report += result.Pretty() + "\r\n\r\n";
             }
 
-            File.WriteAllText(SysInfo.PreqreqLogPath, report);
+            File.WriteAllText(SysInfo.PrereqLogPath, report);
 
-            Process.Start(SysInfo.NotepadPath, SysInfo.PreqreqLogPath);
+            Process.Start(SysInfo.NotepadPath, SysInfo.PrereqLogPath);
         }
 
         /// <summary>

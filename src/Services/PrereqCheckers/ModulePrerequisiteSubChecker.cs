@@ -6,7 +6,7 @@ namespace dordaNix.Services.PrereqCheckers
     /// The module name is passed as the single argument to Install-PsModule; a missing module is
     /// only a warning.
     /// </summary>
-    abstract class ModulePrerequisiteSubChekcer : PrerequisiteSubCheckerWithPsFix
+    abstract class ModulePrerequisiteSubChecker : PrerequisiteSubCheckerWithPsFix
     {
         /// <summary>
         /// A subclass that does not override ModuleName leaves it null, which would pass null to
@@ -39,7 +39,7 @@ namespace dordaNix.Services.PrereqCheckers
             };
         }
 
-        public override string GetExepected()
+        public override string GetExpected()
         {
             return $"Module {ModuleName} installed";
         }
@@ -50,17 +50,17 @@ namespace dordaNix.Services.PrereqCheckers
         }
     }
 
-    class PowershellAzureADModuleChecker : ModulePrerequisiteSubChekcer
+    class PowershellAzureADModuleChecker : ModulePrerequisiteSubChecker
     {
         public override string ModuleName => "AzureAD";
     }
 
-    class PowershellMsOnlineModuleChecker : ModulePrerequisiteSubChekcer
+    class PowershellMsOnlineModuleChecker : ModulePrerequisiteSubChecker
     {
         public override string ModuleName => "MsOnline";
     }
 
-    class PowershellAzureModuleChecker : ModulePrerequisiteSubChekcer
+    class PowershellAzureModuleChecker : ModulePrerequisiteSubChecker
     {
         public override string ModuleName => "Az";
     }
