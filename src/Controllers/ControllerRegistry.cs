@@ -1,5 +1,3 @@
-using dordaNix.Controllers;
-
 namespace dordaNix.Controllers
 {
     public class ControllerRegistry

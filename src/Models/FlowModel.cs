@@ -1,5 +1,4 @@
 using dordaNix.Models;
-using dordaNix.Models;
 using dordaNix.Services;
 using dordaNix.Views;
 using System.Windows.Forms;

@@ -1,5 +1,4 @@
 using dordaNix.Models;
-using dordaNix.Models;
 using dordaNix.i18n;
 
 namespace dordaNix.Models

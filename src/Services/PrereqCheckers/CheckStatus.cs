@@ -23,7 +23,7 @@ namespace dordaNix.Services.PrereqCheckers
             new CheckStatusSuccess(),
         };
 
-        public static CheckStatus[] UnsuccessfulStatuses => Array.FindAll<CheckStatus>(OrderedStatuses, status => !status.IsSuccessful).ToArray();
+        public static CheckStatus[] UnsuccessfulStatuses => Array.FindAll(OrderedStatuses, status => !status.IsSuccessful);
         public static string[] OrderedStatusNames => OrderedStatuses.Select(status => status.Name).ToArray();
         public virtual string Name => "";
         public virtual int Order => 0;

@@ -1,5 +1,3 @@
-using dordaNix.Models;
-using dordaNix.Services.PrereqCheckers;
 using Microsoft.Win32;
 using System;
 
@@ -20,7 +18,7 @@ namespace dordaNix.Services.PrereqCheckers
         {
             using
             (
-                var hklm = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry32)
+                var hklm = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32)
             )
             using
             (
@@ -30,7 +28,7 @@ namespace dordaNix.Services.PrereqCheckers
                 var value = key.GetValue("DisableDomainCreds");
                 // Only an explicit 0 counts as a pass; a missing value or any non-zero value is
                 // reported as a warning with "Disabled".
-                if (value != null && Convert.ToInt32(value) == (0))
+                if (value != null && Convert.ToInt32(value) == 0)
                 {
                     return new CheckStatusSuccess { actual = GetExpected() };
                 }

@@ -8,7 +8,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return $"Assure IPv6 is disabled";
+            return "Assure IPv6 is disabled";
         }
 
         public override CheckStatus GetStatus()

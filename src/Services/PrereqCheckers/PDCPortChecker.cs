@@ -17,9 +17,7 @@ namespace dordaNix.Services.PrereqCheckers
             // The primary domain controller is looked up again for every port; the lookup throws
             // if the domain cannot be reached.
             var pdcName = Domain.GetCurrentDomain().PdcRoleOwner.ToString();
-            bool result = WindowsUtils.TestRemoteComputerConnectivityTCP(pdcName, new int[] { port });
-
-            return result;
+            return WindowsUtils.TestRemoteComputerConnectivityTCP(pdcName, new int[] { port });
         }
     }
 
@@ -36,9 +34,7 @@ namespace dordaNix.Services.PrereqCheckers
         {
             // Each UDP port is probed separately against the primary domain controller.
             var pdcName = Domain.GetCurrentDomain().PdcRoleOwner.ToString();
-            bool result = WindowsUtils.TestRemoteComputerConnectivityUDP(pdcName, new int[] { port });
-
-            return result;
+            return WindowsUtils.TestRemoteComputerConnectivityUDP(pdcName, new int[] { port });
         }
     }
 }

@@ -21,9 +21,7 @@ namespace dordaNix.Services.PrereqCheckers
             var timeout = new TimeSpan(0, 0, 0, 0, 500);
             // Result is inverted: a successful connection within 500 ms means the port is
             // occupied.
-            bool result = !WindowsUtils.IsTcpPortOpen("127.0.0.1", port, timeout);
-
-            return result;
+            return !WindowsUtils.IsTcpPortOpen("127.0.0.1", port, timeout);
         }
     }
 }

@@ -54,7 +54,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetExpected()
         {
-            return $"Not restricted";
+            return "Not restricted";
         }
     }
 }

@@ -4,7 +4,6 @@ using dordaNix.Utils;
 using System.Security.Principal;
 using System.Management;
 using System.ServiceProcess;
-using dordaNix.Services.PrereqCheckers;
 using System.Collections.Generic;
 using System.Linq;
 

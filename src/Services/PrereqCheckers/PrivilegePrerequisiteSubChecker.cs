@@ -58,7 +58,7 @@ namespace dordaNix.Services.PrereqCheckers
         public bool IsPermGranted()
         {
             string psArguments = $"Import-Module -Force -DisableNameChecking -Name {Config.SysInfo.GetPowershellScriptPath()}; " +
-                $"{"Test-UserHasRight"} '{userName?.Replace("'", "''")}' {PrivilegeId}";
+                $"Test-UserHasRight '{userName?.Replace("'", "''")}' {PrivilegeId}";
 
             using Process process = new Process();
 
@@ -75,9 +75,7 @@ namespace dordaNix.Services.PrereqCheckers
             string output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
 
-            int exitCode = process.ExitCode;
-
-            if (exitCode != 0)
+            if (process.ExitCode != 0)
             {
                 // A non-zero exit code raises an error instead of being read as "not granted".
                 throw new FixFailedError($"{GetTitle()}: Error: {output}");
