@@ -5,6 +5,7 @@ using System.Net;
 using dordaNix.Config;
 using dordaNix.Models;
 using dordaNix.Utils;
+using dordaNix.i18n;
 
 namespace dordaNix.Services
 {
@@ -68,7 +69,7 @@ namespace dordaNix.Services
                 return WindowsUtils.FindFileSigner(SysInfo.InstallerDownloadDest);
             }
             catch {
-                return "Unknown";
+                return English.UNKNOWN;
             }
         }
 

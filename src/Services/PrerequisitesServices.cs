@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using dordaNix.Models;
 using dordaNix.Services.PrereqCheckers;
+using dordaNix.i18n;
 using static dordaNix.Services.PrereqCheckers.CheckStatus;
 
 namespace dordaNix.Services
@@ -153,7 +154,7 @@ namespace dordaNix.Services
             Model.IsRunning = false;
             Model.IsFixAllAvailable = IsFixAllAvailable();
             Model.FlowStep.CanContinue = areChecksSuccessful;
-            Model.FlowStep.NoNextReason = "Please fix the errors to continue";
+            Model.FlowStep.NoNextReason = English.NO_NEXT_HAS_ERRORS;
             Model.flowModel.Notify();
             Model.Notify();
         }

@@ -433,7 +433,7 @@ namespace dordaNix.Utils
             }
             catch (System.Net.Sockets.SocketException ex)
             {
-               if (ex.ErrorCode == 10054) return false;
+               if (ex.SocketErrorCode == System.Net.Sockets.SocketError.ConnectionReset) return false;
                return true;
             }
             catch

@@ -1,6 +1,7 @@
 using dordaNix.Config;
 using dordaNix.Services;
 using dordaNix.Services.PrereqCheckers;
+using dordaNix.i18n;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -26,10 +27,10 @@ namespace dordaNix.Views
         /// </summary>
         private readonly Dictionary<string, Icon> STATE_TO_ICON = new Dictionary<string, Icon>()
         {
-            { "run-failure",  SystemIcons.Exclamation },
-            { "error",  SystemIcons.Error },
-            { "warning",  SystemIcons.Warning },
-            { "success", SystemIcons.Shield }
+            { CheckStatus.STATUS_RUN_FAILURE,  SystemIcons.Exclamation },
+            { CheckStatus.STATUS_ERROR,  SystemIcons.Error },
+            { CheckStatus.STATUS_WARNING,  SystemIcons.Warning },
+            { CheckStatus.STATUS_SUCCESS, SystemIcons.Shield }
         };
         public ResultLine(CheckResult checkResult)
         {
@@ -58,7 +59,7 @@ namespace dordaNix.Views
             // Checked on every click rather than cached.
             if (!SysInfo.IsDomainAdmin())
             {
-                MessageBox.Show("Fixes are only available when this tool is run by a member of the Domain Admins group");
+                MessageBox.Show(English.ERROR_NOT_RUN_BY_DOMAIN_ADMIN);
                 return;
             }
             string checkerTitle = checkResult.checker.GetTitle();

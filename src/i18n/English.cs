@@ -107,10 +107,6 @@ namespace dordaNix.i18n
         /// For example, 8 gives "Min 8 GiB".
         /// </summary>
         public const string TPL_MIN_RAM_GIB = "Min {0} GiB";
-        /// <summary>
-        /// ResultLine shows the same text as a literal, so an edit here does not change that
-        /// message.
-        /// </summary>
         public const string ERROR_NOT_RUN_BY_DOMAIN_ADMIN = "Fixes are only available when this tool is run by a member of the Domain Admins group";
         /// <summary>
         /// The \n separators split this into three lines; the last line is the question the dialog

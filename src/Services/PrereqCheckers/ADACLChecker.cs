@@ -1,4 +1,5 @@
 using dordaNix.Utils;
+using dordaNix.i18n;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -14,7 +15,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check Active Directory delegation of control to selrevo's user";
+            return English.CHECK_AD_DELEGATION;
         }
 
         /// <summary>

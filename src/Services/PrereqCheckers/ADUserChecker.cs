@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using System;
 using System.Linq;
 using System.Management.Automation;
@@ -8,7 +9,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         public override string GetTitle()
         {
-            return "Check user in Active Directory";
+            return English.CHECK_USER_IN_AD;
         }
 
         public override CheckStatus GetStatus()
@@ -30,7 +31,7 @@ namespace dordaNix.Services.PrereqCheckers
             {
                 return new CheckStatusError
                 {
-                    actual = "Unavailable"
+                    actual = English.UNAVAILABLE
                 };
             }
 
@@ -42,7 +43,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetExpected()
         {
-            return "Available";
+            return English.AVAILABLE;
         }
     }
 }

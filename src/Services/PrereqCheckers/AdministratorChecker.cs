@@ -1,4 +1,5 @@
 using dordaNix.Utils;
+using dordaNix.i18n;
 
 namespace dordaNix.Services.PrereqCheckers
 {
@@ -12,7 +13,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check local administrator";
+            return English.CHECK_LOCAL_ADMIN;
         }
 
         public override CheckStatus GetStatus()

@@ -1,3 +1,5 @@
+using dordaNix.i18n;
+
 namespace dordaNix.Services.PrereqCheckers
 {
     /// <summary>
@@ -7,7 +9,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         public override string GetExpected()
         {
-            return "Available";
+            return English.AVAILABLE;
         }
     }
 
@@ -40,7 +42,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetExpected()
         {
-            return "Available";
+            return English.AVAILABLE;
         }
 
         public override string GetTitle()

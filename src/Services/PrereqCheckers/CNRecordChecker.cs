@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using System.Net;
 using System.Net.Sockets;
 
@@ -28,7 +29,7 @@ namespace dordaNix.Services.PrereqCheckers
             {
                 return new CheckStatusWarning
                 {
-                    actual = "Not found"
+                    actual = English.NOT_FOUND
                 };
             }
             return new CheckStatusSuccess
@@ -39,7 +40,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetExpected()
         {
-            return "Record set";
+            return English.RECORD_SET;
         }
     }
 }

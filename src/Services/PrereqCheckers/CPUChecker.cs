@@ -1,4 +1,5 @@
 using dordaNix.Utils;
+using dordaNix.i18n;
 
 namespace dordaNix.Services.PrereqCheckers
 {
@@ -8,7 +9,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check minimal CPU cores";
+            return English.CHECK_MIN_CPU;
         }
 
         public override CheckStatus GetStatus()

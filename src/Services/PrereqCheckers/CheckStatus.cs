@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using System;
 using System.Linq;
 
@@ -49,7 +50,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         public override string Name => STATUS_RUN_FAILURE;
         public override Boolean IsSuccessful => false;
-        public override string ListTitle => "Failed to check";
+        public override string ListTitle => English.RUN_FAILURE;
         public override int Order => 0;
     }
 
@@ -57,7 +58,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         public override string Name => STATUS_ERROR;
         public override Boolean IsSuccessful => false;
-        public override string ListTitle => "Errors";
+        public override string ListTitle => English.ERRORS;
         public override int Order => 1;
 
     }
@@ -66,7 +67,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         public override string Name => STATUS_WARNING;
         public override Boolean IsSuccessful => false;
-        public override string ListTitle => "Warnings";
+        public override string ListTitle => English.WARNINGS;
         public override int Order => 2;
     }
 
@@ -74,7 +75,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         public override string Name => STATUS_SUCCESS;
         public override Boolean IsSuccessful => true;
-        public override string ListTitle => "Passed";
+        public override string ListTitle => English.PASSED;
         public override int Order => 3;
     }
 }

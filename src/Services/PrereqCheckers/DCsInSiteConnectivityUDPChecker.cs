@@ -1,4 +1,5 @@
 using dordaNix.Utils;
+using dordaNix.i18n;
 
 namespace dordaNix.Services.PrereqCheckers
 {
@@ -8,7 +9,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check DC in site UDP Connectivity";
+            return English.CHECK_DC_UDP;
         }
 
         public override bool IsPortOpen(int port)

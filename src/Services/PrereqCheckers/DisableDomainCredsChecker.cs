@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using Microsoft.Win32;
 using System;
 
@@ -7,7 +8,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         public override string GetTitle()
         {
-            return "Allow storage of passwords and credentials";
+            return English.ALLOW_STORAGE_PWD_AND_CREDS;
         }
 
         /// <summary>
@@ -34,14 +35,14 @@ namespace dordaNix.Services.PrereqCheckers
                 }
                 else
                 {
-                    return new CheckStatusWarning { actual = "Disabled" };
+                    return new CheckStatusWarning { actual = English.DISABLED };
                 }
             }
         }
 
         public override string GetExpected()
         {
-            return "Enabled";
+            return English.ENABLED;
         }
     }
 }

@@ -1,4 +1,5 @@
 using dordaNix.Utils;
+using dordaNix.i18n;
 using System;
 
 namespace dordaNix.Services.PrereqCheckers
@@ -9,7 +10,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check minimal free disk space (GiB)";
+            return English.CHECK_MIN_DISK_GB;
         }
 
         public override CheckStatus GetStatus()

@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using Microsoft.Win32;
 using System;
 
@@ -14,7 +15,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check installation of compatible .NET version";
+            return English.CHECK_COMPATIBLE_DOTNET_VER;
         }
 
         public override CheckStatus GetStatus()

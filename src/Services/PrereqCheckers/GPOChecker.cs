@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using System;
 using System.Linq;
 using System.Management.Automation;
@@ -8,7 +9,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         public override string GetTitle()
         {
-            return "Check GPO retrieval";
+            return English.CHECK_GPO_RETRIEVAL;
         }
 
         public override CheckStatus GetStatus()
@@ -29,7 +30,7 @@ namespace dordaNix.Services.PrereqCheckers
             {
                 return new CheckStatusWarning
                 {
-                    actual = "Unavailable"
+                    actual = English.UNAVAILABLE
                 };
             }
 
@@ -41,7 +42,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetExpected()
         {
-            return "Available";
+            return English.AVAILABLE;
         }
     }
 }

@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using System.Collections.Generic;
 
 namespace dordaNix.Services.PrereqCheckers
@@ -27,7 +28,7 @@ namespace dordaNix.Services.PrereqCheckers
             {
                 // Matched by title text: the PDC checks downgrade failures to a warning, so
                 // renaming those titles changes their severity.
-                if (GetTitle() == "Check PDC availability - TCP" || GetTitle() == "Check PDC availability - UDP")
+                if (GetTitle() == English.CHECK_PDC_TCP || GetTitle() == English.CHECK_PDC_UDP)
                 {
                     return new CheckStatusWarning
                     {
@@ -47,7 +48,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetExpected()
         {
-            return "The specified ports are open";
+            return English.THE_SPECIFIED_PORTS_ARE_OPEN;
         }
     }
 }

@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using System;
 using System.DirectoryServices.AccountManagement;
 
@@ -35,7 +36,7 @@ namespace dordaNix.Services.PrereqCheckers
                     }
                     return new CheckStatusWarning
                     {
-                        actual = "User is not a member of the group"
+                        actual = English.USER_NOT_MEMBER_OF_GROUP
                     };
                 }
             }

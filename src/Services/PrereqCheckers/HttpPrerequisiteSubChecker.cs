@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using System;
 using System.IO;
 using System.Net;
@@ -28,7 +29,7 @@ namespace dordaNix.Services.PrereqCheckers
                 {
                     return new CheckStatusWarning
                     {
-                        actual = "Error",
+                        actual = English.ERROR,
                         error = ex.ToString()
                     };
                 }
@@ -41,7 +42,7 @@ namespace dordaNix.Services.PrereqCheckers
                     {
                         return new CheckStatusWarning
                         {
-                            actual = "Error",
+                            actual = English.ERROR,
                             error = ex.ToString()
                         };
                     }
@@ -55,7 +56,7 @@ namespace dordaNix.Services.PrereqCheckers
             {
                 return new CheckStatusRunFailure
                 {
-                    actual = "Error",
+                    actual = English.ERROR,
                     error = ex.ToString()
                 };
             }

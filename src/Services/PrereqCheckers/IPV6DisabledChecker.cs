@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using Microsoft.Win32;
 
 namespace dordaNix.Services.PrereqCheckers
@@ -8,7 +9,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Assure IPv6 is disabled";
+            return English.ASSURE_IPV6_DISABLED;
         }
 
         public override CheckStatus GetStatus()
@@ -20,7 +21,7 @@ namespace dordaNix.Services.PrereqCheckers
             {
                 return new CheckStatusWarning
                 {
-                    actual = "Enabled"
+                    actual = English.ENABLED
                 };
             }
 
@@ -38,13 +39,13 @@ namespace dordaNix.Services.PrereqCheckers
 
             return new CheckStatusWarning
             {
-                actual = "Enabled"
+                actual = English.ENABLED
             };
         }
 
         public override string GetExpected()
         {
-            return "Disabled";
+            return English.DISABLED;
         }
     }
 }

@@ -1,3 +1,5 @@
+using dordaNix.i18n;
+
 namespace dordaNix.Services.PrereqCheckers
 {
     class InternetConnectionChecker : HttpPrerequisiteSubChecker
@@ -9,12 +11,12 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check internet connection (Make http request)";
+            return English.CHECK_INTERNET_CONNECTION;
         }
 
         public override string GetExpected()
         {
-            return "Available";
+            return English.AVAILABLE;
         }
     }
 }

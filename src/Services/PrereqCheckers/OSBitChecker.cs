@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using System;
 
 namespace dordaNix.Services.PrereqCheckers
@@ -12,7 +13,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check OS is 64 bit";
+            return English.CHECK_64BIT;
         }
 
         public override CheckStatus GetStatus()

@@ -1,4 +1,5 @@
 using dordaNix.Utils;
+using dordaNix.i18n;
 using System.DirectoryServices.ActiveDirectory;
 
 namespace dordaNix.Services.PrereqCheckers
@@ -9,7 +10,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check PDC availability - TCP";
+            return English.CHECK_PDC_TCP;
         }
 
         public override bool IsPortOpen(int port)
@@ -27,7 +28,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check PDC availability - UDP";
+            return English.CHECK_PDC_UDP;
         }
 
         public override bool IsPortOpen(int port)

@@ -1,4 +1,5 @@
 using dordaNix.Utils;
+using dordaNix.i18n;
 using System;
 
 namespace dordaNix.Services.PrereqCheckers
@@ -13,7 +14,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Make sure that the ports are not occupied";
+            return English.CHECK_PORTS_NOT_OCCUPIED;
         }
 
         public override bool IsPortOpen(int port)

@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using System.Management.Automation;
 
 namespace dordaNix.Services.PrereqCheckers
@@ -9,7 +10,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         public override string GetTitle()
         {
-            return "Check powershell execution policy";
+            return English.CHECK_POWERSHELL_SECURITY_POLICY;
         }
 
         public override CheckStatus GetStatus()
@@ -54,7 +55,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetExpected()
         {
-            return "Not restricted";
+            return English.NOT_RESTRICTED;
         }
     }
 }

@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using System;
 using System.Linq;
 
@@ -12,7 +13,7 @@ namespace dordaNix.Services.PrereqCheckers
         private readonly string[] POWERSHELL_LOCKDOWN_POLICY_FORBIDDEN_VALUES = new string[] { "4", "5", "6", "7" };
         public override string GetTitle()
         {
-            return "Check powershell Lockdown policy";
+            return English.CHECK_POWERSHELL_LOCKDOWN_POLICY;
         }
 
         public override CheckStatus GetStatus()

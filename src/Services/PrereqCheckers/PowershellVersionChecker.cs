@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using System.Management.Automation;
 
 namespace dordaNix.Services.PrereqCheckers
@@ -11,7 +12,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check PowerShell version";
+            return English.CHECK_POWERSHELL_VERSION;
         }
 
         public override CheckStatus GetStatus()

@@ -1,6 +1,7 @@
 using System;
 using dordaNix.Config;
 using dordaNix.Utils;
+using dordaNix.i18n;
 using System.Security.Principal;
 using System.Management;
 using System.ServiceProcess;
@@ -173,7 +174,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Supported OS version";
+            return English.CHECK_SUPPORTED_OS_VERSION;
         }
 
         public override string GetExpected()
@@ -225,7 +226,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check system uptime";
+            return English.CHECK_SYSTEM_UPTIME;
         }
     }
 
@@ -253,7 +254,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check all ActiveDirectory OUs allow inheritance";
+            return English.CHECK_OU_INHERITANCE;
         }
     }
 }

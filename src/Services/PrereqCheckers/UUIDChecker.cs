@@ -1,4 +1,5 @@
 using dordaNix.Utils;
+using dordaNix.i18n;
 
 namespace dordaNix.Services.PrereqCheckers
 {
@@ -6,7 +7,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         public override string GetTitle()
         {
-            return "Check telemetry subscription";
+            return English.CHECK_TELEMETRY_SUBSCRIPTION;
         }
 
         public override CheckStatus GetStatus()
@@ -16,7 +17,7 @@ namespace dordaNix.Services.PrereqCheckers
             {
                 return new CheckStatusWarning
                 {
-                    actual = "Unavailable"
+                    actual = English.UNAVAILABLE
                 };
             }
 
@@ -28,7 +29,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetExpected()
         {
-            return "Available";
+            return English.AVAILABLE;
         }
     }
 }

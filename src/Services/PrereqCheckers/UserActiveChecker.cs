@@ -1,3 +1,4 @@
+using dordaNix.i18n;
 using System;
 using System.DirectoryServices.AccountManagement;
 
@@ -7,7 +8,7 @@ namespace dordaNix.Services.PrereqCheckers
     {
         public override string GetTitle()
         {
-            return "Check if account is active";
+            return English.CHECK_ACCOUNT_ACTIVE;
         }
 
         /// <summary>
@@ -28,7 +29,7 @@ namespace dordaNix.Services.PrereqCheckers
             {
                 return new CheckStatusRunFailure
                 {
-                    actual = "Error",
+                    actual = English.ERROR,
                     error= ex.ToString()
                 };
             }

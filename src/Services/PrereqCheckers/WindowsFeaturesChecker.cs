@@ -1,4 +1,5 @@
 using dordaNix.Utils;
+using dordaNix.i18n;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -27,7 +28,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public override string GetTitle()
         {
-            return "Check required Windows features";
+            return English.CHECK_REQUIRED_WINDOWS_FEATURES;
         }
         public override bool IsFixApplicable()
         {
@@ -96,7 +97,7 @@ namespace dordaNix.Services.PrereqCheckers
             {
                 return new CheckStatusRunFailure
                 {
-                    actual = "Error",
+                    actual = English.ERROR,
                     error = ex.ToString()
                 };
             }

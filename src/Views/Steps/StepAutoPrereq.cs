@@ -1,7 +1,9 @@
 using dordaNix.Config;
 using dordaNix.Controllers;
 using dordaNix.Services;
+using dordaNix.Services.PrereqCheckers;
 using dordaNix.Utils;
+using dordaNix.i18n;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -60,7 +62,7 @@ namespace dordaNix.Views.Steps
                 Application.Exit();
             } catch (Exception e)
             {
-                MessageBox.Show(String.Format("Unexpected exception occurred: {0}", e.Message));
+                MessageBox.Show(String.Format(English.TPL_UNEXPECTED_EXCEPTION, e.Message));
                 Application.Exit();
             }
 
@@ -128,13 +130,13 @@ namespace dordaNix.Views.Steps
 
             if (!WindowsUtils.IsAdministrator())
             {
-                throw new UserError("This app must be run as Administrator");
+                throw new UserError(English.MUST_RUN_AS_ADMIN);
             }
 
             // When the user's domain equals the machine name, the account is a local one. The
             // comparison is case-insensitive.
             if (domain.ToLower() == hostName.ToLower())
-                throw new UserError("This app must be run using a domain user");
+                throw new UserError(English.MUST_DOMAIN_USER);
 
             return domain;
         }
@@ -241,12 +243,12 @@ namespace dordaNix.Views.Steps
 
             if (!SysInfo.IsDomainAdmin())
             {
-                MessageBox.Show("Fixes are only available when this tool is run by a member of the Domain Admins group");
+                MessageBox.Show(English.ERROR_NOT_RUN_BY_DOMAIN_ADMIN);
                 return;
             }
 
-            if (MessageBox.Show("This may take a few mins. Please don't stop this tool during the process.\nWhen done, the status will be checked again\nContinue?",
-               "Fix all", MessageBoxButtons.YesNo) == DialogResult.No)
+            if (MessageBox.Show(English.PRE_FIX_ALL_WARNING,
+               English.TITLE_FIX_ALL, MessageBoxButtons.YesNo) == DialogResult.No)
                 return;
 
             Controller.FixAll();
@@ -289,12 +291,12 @@ namespace dordaNix.Views.Steps
                     summary += $"Cloud connectivity: {result.status.IsSuccessful}" + "\r\n\r\n";
                 }
 
-                if (result.status.Name == "run-failure" || result.status.Name == "error")
+                if (result.status.Name == CheckStatus.STATUS_RUN_FAILURE || result.status.Name == CheckStatus.STATUS_ERROR)
                 {
                     errors.Add(result.checker.GetTitle());
                 }
 
-                if (result.status.Name == "warning")
+                if (result.status.Name == CheckStatus.STATUS_WARNING)
                 {
                     warnings.Add(result.checker.GetTitle());
                 }
