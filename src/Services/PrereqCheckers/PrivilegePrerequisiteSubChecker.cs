@@ -57,19 +57,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         public bool IsPermGranted()
         {
-            string psArguments = $"Import-Module -Force -DisableNameChecking -Name {Config.SysInfo.GetPowershellScriptPath()}; " +
-                $"Test-UserHasRight '{userName?.Replace("'", "''")}' {PrivilegeId}";
-
-            using Process process = new Process();
-
-            // Configure the process using the StartInfo properties.
-            process.StartInfo.FileName = Config.SysInfo.PowershellPath;
-            process.StartInfo.UseShellExecute = false;
-            process.StartInfo.RedirectStandardOutput = true;
-            process.StartInfo.Arguments = psArguments;
-            process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-
-            process.Start();
+            using Process process = Utils.WindowsUtils.RunPsFunc("Test-UserHasRight", $"'{userName?.Replace("'", "''")}'", PrivilegeId);
             // Reads the redirected output before waiting, so a script that writes more than the
             // pipe buffer can hold does not block.
             string output = process.StandardOutput.ReadToEnd();

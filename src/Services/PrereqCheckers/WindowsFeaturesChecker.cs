@@ -61,19 +61,7 @@ namespace dordaNix.Services.PrereqCheckers
 
         private void InstallWindowsFeature(string featureName)
         {
-            string psArguments = $"Import-Module -Force -DisableNameChecking -Name {Config.SysInfo.GetPowershellScriptPath()}; " +
-                $"{"Install-gytWindowsFeature"} {featureName}";
-
-            using Process process = new Process();
-
-            // Configure the process using the StartInfo properties.
-            process.StartInfo.FileName = Config.SysInfo.PowershellPath;
-            process.StartInfo.UseShellExecute = false;
-            process.StartInfo.RedirectStandardOutput = true;
-            process.StartInfo.Arguments = psArguments;
-            process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-
-            process.Start();
+            using Process process = WindowsUtils.RunPsFunc("Install-gytWindowsFeature", featureName);
             // Output is read to its end before the wait, so a large amount of output cannot block
             // it; it is reported only when the process fails.
             string output = process.StandardOutput.ReadToEnd();
