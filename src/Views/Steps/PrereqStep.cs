@@ -20,7 +20,7 @@ namespace dordaNix.Views.Steps
 
         /// <summary>
         /// Model notifications can arrive on a worker thread, so the update is marshalled onto the
-        /// UI thread, as StepAutoPrereq.SafeUpdateFromModel does.
+        /// UI thread. Any exception, such as the control being disposed, is swallowed.
         /// </summary>
         protected void SafeUpdate(Action update)
         {

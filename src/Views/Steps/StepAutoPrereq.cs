@@ -79,13 +79,7 @@ namespace dordaNix.Views.Steps
         /// </summary>
         void SafeUpdateFromModel()
         {
-            try
-            {
-                this.Invoke((MethodInvoker)delegate {
-                    UpdateFromModel();
-                });
-            }
-            catch { } // in case its disposed
+            SafeUpdate(UpdateFromModel);
         }
 
         void UpdateFromModel()
